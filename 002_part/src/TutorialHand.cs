@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TutorialHand : MonoBehaviour {
+    void Start() {
+        LeanTween.moveX(GetComponent<RectTransform>(), 320, 1).setLoopPingPong().setEase(LeanTweenType.clamp);
+    }
+}
