@@ -66,7 +66,10 @@ public class AnalyticsDemo : MonoBehaviour {
             Analytics.SetUserProperty("d", "saf");
         }
 
-        GUI.Button(new Rect(10, 70, 150, 30), "Log Sample Event");
+        if (GUI.Button(new Rect(10, 70, 150, 30), "Log Sample Event"))
+        {
+            Analytics.LogEvent("sample_event", new Dictionary<string, object> { { "screen", "demo" }, { "value", 42 } });
+        }
 
         float abWidth = 50f;
 

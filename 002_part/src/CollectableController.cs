@@ -20,6 +20,9 @@ public class CollectableController : MonoBehaviour {
         attractedTarget = target;
         attracted = true;
     }
+    void Update() {
+        FollowAttractedTarget();
+    }
     void FollowAttractedTarget() {
         if (!attractedTarget) {
             return;

@@ -45,7 +45,7 @@ namespace Garnodor.Analytics
 
         private const string USER_PROPERTIES_FILE = "gg_an_us";
         private const string EVENT_LOG_FILE = "gg_an_el";
-        private const string API_ENDPOINT = "https://collector.example/eventv";
+        internal const string API_ENDPOINT = "https://collector.example/eventv";
         /// <summary>
         /// Appended to the endpoint, so requests go to ".../eventv5".
         /// </summary>
@@ -730,7 +730,7 @@ namespace Garnodor.Analytics
             WWWForm form = new WWWForm();
             form.AddField("datas", jsonEvents);
 
-            using (var www = UnityWebRequest.Post(API_ENDPOINT + API_VERSION, form))
+            using (var www = UnityWebRequest.Post(settings.ApiEndpoint + API_VERSION, form))
             {
                 yield return www.SendWebRequest();
 

@@ -30,6 +30,12 @@ namespace Garnodor.Analytics
             return this;
         }
 
+        public AnalyticsBuilder SetApiEndpoint(string apiEndpoint)
+        {
+            settings.ApiEndpoint = apiEndpoint;
+            return this;
+        }
+
         public void Build()
         {
 

@@ -14,6 +14,11 @@ namespace Garnodor.Analytics
         public string BundleVersion { get; set; }
         public string DeviceIdentifier { get; set; }
 
+        /// <summary>
+        /// The collector's address; API_VERSION is appended to it.
+        /// </summary>
+        public string ApiEndpoint { get; set; } = Analytics.API_ENDPOINT;
+
         public LogLevel LogLevel { get; set; } = LogLevel.WARNING;
         public List<ABTest> ABTests { get; set; } = new List<ABTest>();
 

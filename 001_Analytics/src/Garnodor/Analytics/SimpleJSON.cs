@@ -3,9 +3,16 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 using System.Runtime.InteropServices;
+using System.Globalization;
 
 namespace Garnodor.Analytics
 {
+public enum JSONTextMode
+{
+    Compact,
+    Indent
+}
+
 /// <summary>
 /// The main JSON node and everything else you need to access or generate JSON. 
 /// Since SimpleJSON prefixes all classes, it should not clash with your project.
@@ -249,6 +256,81 @@ public class JSONObject : JSONNode
 
 }
 // End of JSONObject
+
+/* * * * *
+ * JSONString
+ * * * * */
+[DefaultMember("Item")]
+public class JSONString : JSONNode
+{
+    private string m_Data;
+
+    public JSONString(string aData)
+    {
+        m_Data = aData;
+    }
+
+    internal override void WriteToStringBuilder(StringBuilder aSB, int aIndent, int aIndentInc, JSONTextMode aMode)
+    {
+        aSB.Append('\"').Append(Escape(m_Data)).Append('\"');
+    }
+}
+// End of JSONString
+
+/* * * * *
+ * JSONNumber
+ * * * * */
+[DefaultMember("Item")]
+public class JSONNumber : JSONNode
+{
+    private double m_Data;
+
+    public JSONNumber(double aData)
+    {
+        m_Data = aData;
+    }
+
+    /// <summary>
+    /// Written with '.' whatever the current culture.
+    /// </summary>
+    internal override void WriteToStringBuilder(StringBuilder aSB, int aIndent, int aIndentInc, JSONTextMode aMode)
+    {
+        aSB.Append(m_Data.ToString("R", CultureInfo.InvariantCulture));
+    }
+}
+// End of JSONNumber
+
+/* * * * *
+ * JSONNull
+ * * * * */
+[DefaultMember("Item")]
+public class JSONNull : JSONNode
+{
+    private static readonly JSONNull m_StaticInstance = new JSONNull();
+
+    public static JSONNull CreateOrGet()
+    {
+        return m_StaticInstance;
+    }
+
+    internal override void WriteToStringBuilder(StringBuilder aSB, int aIndent, int aIndentInc, JSONTextMode aMode)
+    {
+        aSB.Append("null");
+    }
+}
+// End of JSONNull
+
+/// <summary>
+/// Stands for a value that is not there yet; JSONNode's == counts it as null.
+/// </summary>
+internal class JSONLazyCreator : JSONNode
+{
+    internal override void WriteToStringBuilder(StringBuilder aSB, int aIndent, int aIndentInc, JSONTextMode aMode)
+    {
+        aSB.Append("null");
+    }
+}
+// End of JSONLazyCreator
 
 #endregion Nodes
 }
