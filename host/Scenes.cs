@@ -124,7 +124,7 @@ public static class Scenes {
         GameObject vacuum = Place("Vacuum", new Vector3(0, 12, 3), null, "VacuumCollider");
         vacuum.AddComponent<BoxCollider>().size = new Vector3(3, 5, 3);
         VacuumController controller = vacuum.AddComponent<VacuumController>();
-        GameObject nozzle = Place("Nozzle", new Vector3(0, -1.5f, 0), vacuum.transform, "DestroyCollider");
+        GameObject nozzle = Place("Nozzle", new Vector3(0, -1, 0), vacuum.transform, "DestroyCollider");
         nozzle.AddComponent<SphereCollider>().radius = 0.5f;
         controller.vacuumPoint = nozzle.transform;
         GameObject circle = UI(vacuum, "ComboCircle");
