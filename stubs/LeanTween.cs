@@ -7,7 +7,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum LeanTweenType { notUsed, linear, clamp, easeOutSine, easeInOutSine, easeInOutQuad, easeInOutExpo }
+public enum LeanTweenType { linear, clamp, easeOutSine, easeInOutSine, easeInOutQuad, easeInOutExpo }
 
 public class LTDescr {
     internal GameObject target;

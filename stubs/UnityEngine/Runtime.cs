@@ -140,15 +140,14 @@ namespace UnityEngine {
         public static void Label(Rect position, string text) { drawn.Add(text); }
     }
 
+    // Animation and particles are not drawn here.
     public class Animator : Behaviour {
         public float speed = 1;
-        public string lastTrigger;
-        public void SetTrigger(string name) { lastTrigger = name; }
+        public void SetTrigger(string name) { }
     }
 
     public class ParticleSystem : Component {
-        public bool isPlaying;
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 }
 
