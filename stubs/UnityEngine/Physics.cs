@@ -56,11 +56,12 @@ namespace UnityEngine {
         internal static void Step() {
             foreach (Rigidbody rb in Live<Rigidbody>().Where(rb => !rb.isKinematic)) rb.transform.position += rb.velocity * Time.deltaTime;
             List<Collider> colliders = Live<Collider>().Where(c => c.enabled).ToList();
+            HashSet<Collider> withBody = colliders.Where(c => c.GetComponent<Rigidbody>() != null).ToHashSet();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++) {
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider a = colliders[i], b = colliders[j];
-                    bool moving = a.GetComponent<Rigidbody>() != null || b.GetComponent<Rigidbody>() != null;
+                    bool moving = withBody.Contains(a) || withBody.Contains(b);
                     if (a.gameObject != b.gameObject && moving && a.Overlaps(b)) now.Add((a, b));
                 }
             }
