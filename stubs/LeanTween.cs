@@ -91,8 +91,14 @@ public static class LeanTween {
     public static LTDescr moveLocalX(GameObject go, float to, float time) { return LocalAxis(go, 0, to, time); }
     public static LTDescr moveLocalY(GameObject go, float to, float time) { return LocalAxis(go, 1, to, time); }
     public static LTDescr moveLocalZ(GameObject go, float to, float time) { return LocalAxis(go, 2, to, time); }
-    public static LTDescr rotate(GameObject go, Vector3 to, float time) { return To(go, time, go.transform.eulerAngles, to, v => go.transform.eulerAngles = v); }
-    public static LTDescr rotateLocal(GameObject go, Vector3 to, float time) { return To(go, time, go.transform.localEulerAngles, to, v => go.transform.localEulerAngles = v); }
+    public static LTDescr rotate(GameObject go, Vector3 to, float time) { return To(go, time, ShortWay(go.transform.eulerAngles, to), to, v => go.transform.eulerAngles = v); }
+    public static LTDescr rotateLocal(GameObject go, Vector3 to, float time) { return To(go, time, ShortWay(go.transform.localEulerAngles, to), to, v => go.transform.localEulerAngles = v); }
+
+    // A rotation turns the short way: each start angle moves by whole turns to within 180 degrees of the target.
+    static Vector3 ShortWay(Vector3 from, Vector3 to) {
+        for (int i = 0; i < 3; i++) from[i] = to[i] + ((from[i] - to[i] + 180) % 360 + 360) % 360 - 180;
+        return from;
+    }
     public static LTDescr scale(GameObject go, Vector3 to, float time) { return To(go, time, go.transform.localScale, to, v => go.transform.localScale = v); }
 
     public static LTDescr moveX(RectTransform rt, float to, float time) {

@@ -29,6 +29,20 @@ public class GameTests : World {
     }
 
     [Fact]
+    public void BeyondTheLaneLimitTheCharacterTurnsBackAndStopsDrifting() {
+        LaunchGame();
+        PlayerLoop.Frame();
+        Transform character = GameController.instance.cc.transform;
+        character.position = new Vector3(3.5f, 0, 0);
+        character.localEulerAngles = new Vector3(0, 10, 0);
+        Tap("start");
+        PlayerLoop.Run(360);
+        float x = character.position.x;
+        PlayerLoop.Run(120);
+        Assert.InRange(character.position.x, 3, x + 0.2f);
+    }
+
+    [Fact]
     public void WalkingIntoACollectableFailsAndAWatchedVideoContinuesOnceThenGameOver() {
         LaunchGame();
         PlayerLoop.Frame();
@@ -110,10 +124,16 @@ public class GameTests : World {
     public void AHarmonicLoopMovesItsObjectToTheTargetAndBack() {
         LaunchGame();
         Transform cloud = GameObject.Find("Cloud").transform;
+        Transform gate = GameObject.Find("Gate").transform;
+        var track = new GameObject("Track");
+        track.transform.position = new Vector3(0, 0, 100);
+        gate.SetParent(track.transform);
         PlayerLoop.Run(121);
         Assert.Equal(6, cloud.position.y, 1);
+        Assert.InRange(gate.localPosition.z, 28, 32);
         PlayerLoop.Run(120);
         Assert.Equal(4, cloud.position.y, 1);
+        Assert.InRange(gate.localPosition.z, 28, 32);
     }
 
     [Fact]

@@ -6,6 +6,7 @@ using Garnodor.Analytics;
 
 public class CharacterController : MonoBehaviour {
     public float moveSpeed;
+    float baseSpeed;
     bool isMoving;
 
     public VacuumController vacuum;
@@ -34,6 +35,7 @@ public class CharacterController : MonoBehaviour {
         else if (group == 2) {
             moveSpeed = 5;
         }
+        baseSpeed = moveSpeed;
     }
 
     void Update() {
@@ -86,6 +88,7 @@ public class CharacterController : MonoBehaviour {
             StopCoroutine(drunkRoutine);
         }
         animator.speed = 1;
+        moveSpeed = baseSpeed;
     }
 
 
@@ -115,7 +118,7 @@ public class CharacterController : MonoBehaviour {
         CancelInvoke("ChangeWalkAngle");
         float angle = Random.Range(0, maxWalkAngle);
         float sign = Mathf.Sign(transform.localRotation.y) * -1;
-        LeanTween.rotateLocal(gameObject, Vector3.up * rotationAmount, 0.5f).setEase(LeanTweenType.easeInOutSine);
+        LeanTween.rotateLocal(gameObject, Vector3.up * angle * sign, 0.5f).setEase(LeanTweenType.easeInOutSine);
         float invokeDelay = Random.Range(minChangeInterval, maxChangeInterval);
         Invoke("ChangeWalkAngle", invokeDelay);
     }

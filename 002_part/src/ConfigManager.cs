@@ -57,6 +57,7 @@ public class ConfigManager : MonoBehaviour {
                 Debug.LogError(ex.ToString());
             }
         }
+        www.Dispose();
     }
 }
 [Serializable]

@@ -9,14 +9,14 @@ public class HarmonicMovementWithDirection : MonoBehaviour {
     public float duration;
     void Start() {
         if (direction == MovementDirection.Horizontal) {
-            Vector3 newPos = transform.position;
+            Vector3 newPos = transform.localPosition;
             newPos.x = from;
-            transform.position = newPos;
+            transform.localPosition = newPos;
             LeanTween.moveLocalX(gameObject, to, duration).setEase(curve).setLoopPingPong();
         } else if(direction == MovementDirection.Vertical) {
-            Vector3 newPos = transform.position;
+            Vector3 newPos = transform.localPosition;
             newPos.z = from;
-            transform.position = newPos;
+            transform.localPosition = newPos;
             LeanTween.moveLocalZ(gameObject, to, duration).setEase(curve).setLoopPingPong();
         }
     }

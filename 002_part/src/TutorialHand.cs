@@ -2,6 +2,6 @@ using UnityEngine;
 
 public class TutorialHand : MonoBehaviour {
     void Start() {
-        LeanTween.moveX(GetComponent<RectTransform>(), 320, 1).setLoopPingPong().setEase(LeanTweenType.clamp);
+        LeanTween.moveX(GetComponent<RectTransform>(), 320, 1).setLoopPingPong().setEase(LeanTweenType.easeInOutSine);
     }
 }

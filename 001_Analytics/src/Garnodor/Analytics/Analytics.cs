@@ -124,7 +124,7 @@ namespace Garnodor.Analytics
             ABTest test = settings.ABTests.Find(obj => obj.Name == abTestName);
             if(test != null) return test.GroupID;
 
-            if (settings.LogLevel >= LogLevel.ERROR)
+            if (settings.LogLevel <= LogLevel.ERROR)
             {
                 Debug.LogError("AB Test not found: " + abTestName);
             }
@@ -381,9 +381,10 @@ namespace Garnodor.Analytics
         private static void LogEventInternal(string eventName, Dictionary<string, object> parameters)
         {
 
-            if (instance == null && settings.LogLevel <= LogLevel.ERROR)
+            if (instance == null)
             {
                 Debug.LogError("Please initialise Analytics first");
+                return;
             }
 
             JSONObject jsonEvent = new JSONObject();
@@ -463,7 +464,7 @@ namespace Garnodor.Analytics
         {
             try
             {
-                FileStream file = File.Open(Application.persistentDataPath + "/" + USER_PROPERTIES_FILE, FileMode.Open);
+                using FileStream file = File.Open(Application.persistentDataPath + "/" + USER_PROPERTIES_FILE, FileMode.Open);
                 userProperties = ReadUserProperties(new BinaryReader(file));
                 file.Close();
             }
@@ -501,7 +502,7 @@ namespace Garnodor.Analytics
         {
             try
             {
-                FileStream file = File.Open(Application.persistentDataPath + "/" + EVENT_LOG_FILE, FileMode.Open);
+                using FileStream file = File.Open(Application.persistentDataPath + "/" + EVENT_LOG_FILE, FileMode.Open);
                 eventLog = ReadEventLog(new BinaryReader(file));
                 file.Close();
             }
@@ -527,7 +528,7 @@ namespace Garnodor.Analytics
             {
                 // OpenOrCreate does not truncate. Leftover bytes past the new data are ignored
                 // because the reader stops after the counted entries.
-                FileStream file = File.Open(Application.persistentDataPath + "/" + EVENT_LOG_FILE, FileMode.OpenOrCreate);
+                using FileStream file = File.Open(Application.persistentDataPath + "/" + EVENT_LOG_FILE, FileMode.OpenOrCreate);
                 WriteEventLog(new BinaryWriter(file), eventLog);
                 file.Close();
             }
@@ -692,7 +693,7 @@ namespace Garnodor.Analytics
         {
             try
             {
-                FileStream file = File.Open(Application.persistentDataPath + "/" + USER_PROPERTIES_FILE, FileMode.OpenOrCreate);
+                using FileStream file = File.Open(Application.persistentDataPath + "/" + USER_PROPERTIES_FILE, FileMode.OpenOrCreate);
                 WriteUserProperties(new BinaryWriter(file), userProperties);
                 file.Close();
             }
