@@ -114,7 +114,6 @@ public class CharacterController : MonoBehaviour {
     }
 
     void ChangeWalkAngle() {
-        float rotationAmount = 10;
         CancelInvoke("ChangeWalkAngle");
         float angle = Random.Range(0, maxWalkAngle);
         float sign = Mathf.Sign(transform.localRotation.y) * -1;
