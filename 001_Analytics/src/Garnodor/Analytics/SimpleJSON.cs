@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
-using System.Runtime.InteropServices;
 using System.Globalization;
 
 namespace Garnodor.Analytics
@@ -17,7 +15,6 @@ public enum JSONTextMode
 /// The main JSON node and everything else you need to access or generate JSON. 
 /// Since SimpleJSON prefixes all classes, it should not clash with your project.
 /// </summary>
-[DefaultMember("Item")]
 public abstract class JSONNode
 {
     public static bool forceASCII;
@@ -159,7 +156,6 @@ public abstract class JSONNode
 /* * * * *
  * JSONArray
  * * * * */
-[DefaultMember("Item")]
 public class JSONArray : JSONNode
 {
     private bool inline = false;
@@ -200,7 +196,6 @@ public class JSONArray : JSONNode
 /* * * * *
  * JSONObject
  * * * * */
-[DefaultMember("Item")]
 public class JSONObject : JSONNode
 {
     private bool inline = false;
@@ -260,7 +255,6 @@ public class JSONObject : JSONNode
 /* * * * *
  * JSONString
  * * * * */
-[DefaultMember("Item")]
 public class JSONString : JSONNode
 {
     private string m_Data;
@@ -280,7 +274,6 @@ public class JSONString : JSONNode
 /* * * * *
  * JSONNumber
  * * * * */
-[DefaultMember("Item")]
 public class JSONNumber : JSONNode
 {
     private double m_Data;
@@ -303,7 +296,6 @@ public class JSONNumber : JSONNode
 /* * * * *
  * JSONNull
  * * * * */
-[DefaultMember("Item")]
 public class JSONNull : JSONNode
 {
     private static readonly JSONNull m_StaticInstance = new JSONNull();
