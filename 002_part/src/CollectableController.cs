@@ -29,10 +29,10 @@ public class CollectableController : MonoBehaviour {
         }
         Vector3 newPos = transform.position;
         newPos.y = Mathf.Lerp(newPos.y, attractedTarget.position.y, ySmooth * Time.deltaTime);
-        float randomVertical = Random.Range(-horizontalRandomAmount, horizontalRandomAmount);
-        float randomHorr = Random.Range(-horizontalRandomAmount, horizontalRandomAmount);
-        newPos.x = Mathf.Lerp(newPos.x, attractedTarget.position.x + randomVertical, horizontalSmooth * Time.deltaTime);
-        newPos.z = Mathf.Lerp(newPos.z, attractedTarget.position.z + randomHorr, horizontalSmooth * Time.deltaTime);
+        float randomOffsetX = Random.Range(-horizontalRandomAmount, horizontalRandomAmount);
+        float randomOffsetZ = Random.Range(-horizontalRandomAmount, horizontalRandomAmount);
+        newPos.x = Mathf.Lerp(newPos.x, attractedTarget.position.x + randomOffsetX, horizontalSmooth * Time.deltaTime);
+        newPos.z = Mathf.Lerp(newPos.z, attractedTarget.position.z + randomOffsetZ, horizontalSmooth * Time.deltaTime);
         transform.position = newPos;
     }
 
