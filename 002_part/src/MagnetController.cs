@@ -9,13 +9,13 @@ public class MagnetController : MonoBehaviour {
 
     private void OnTriggerStay(Collider other) {
         if (other.CompareTag("Collectable")) {
-            CollectableController col = other.GetComponent<CollectableController>();
-            if (!col.attracted) {
+            CollectableController collectable = other.GetComponent<CollectableController>();
+            if (!collectable.attracted) {
                 float power = GameController.instance.vacuum.vacuumPower * powerMultiplier;
                 Vector3 vacuumPos = GameController.instance.vacuum.vacuumPoint.position;
                 vacuumPos.y = 0;
                 Vector3 dir = (vacuumPos - other.transform.position).normalized * power * Time.deltaTime;
-                col.rb.AddForce(dir, ForceMode.VelocityChange);
+                collectable.rb.AddForce(dir, ForceMode.VelocityChange);
             }
         }
     }
